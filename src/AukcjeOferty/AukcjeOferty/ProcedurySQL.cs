@@ -186,6 +186,9 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
         public static string PobierzUrlTryb(string connectionString)
         {
+            string urlZUstawien = Environment.GetEnvironmentVariable("ALLEGRO_API_URL");
+            if (!String.IsNullOrEmpty(urlZUstawien)) return urlZUstawien;
+
             try
             {
                 SqlConnection con = new SqlConnection(connectionString);
