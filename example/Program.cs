@@ -1,10 +1,12 @@
 // Przykład: zadania biblioteki AukcjeOferty wywołane tak, jak wywołuje je ERP.
-// Argumenty: token dostępu Allegro, łańcuch połączenia z bazą modułu aukcji.
+// Argumenty: token dostępu Allegro konta 1, łańcuch połączenia z bazą modułu aukcji.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Przyklad
 {
@@ -13,7 +15,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Przyklad
         public static void Main(string[] args)
         {
             string token = args[0];
-            string cs = args.Length > 1 ? args[1] : "";
+            string cs = args[1];
             string ber = "Authorization: Bearer " + token;
 
             Console.WriteLine("== Produkty po EAN 5901234123457");
@@ -53,12 +55,47 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Przyklad
             Wypisz("EdytujCennik", RequesyRest.EdytujCennik(edycja, "Bearer " + token, cs));
             var zly = new CennikDostawy("Cennik z nieznaną metodą");
             zly.DodajMetodeDostawy("b20ef9e1-faa2-4f25-9032-adbea23e5cb9", 5, "9.99", "0.00", "PLN");
-            zly.DodajMetodeDostawy("00000000-0000-0000-0000-0000000000aa", 1, "5.00", "1.00", "PLN");
+            zly.DodajMetodeDostawy("5d9c7838-e05f-4dec-afdd-58e884170ba7", 1, "5.00", "1.00", "PLN");
             Wypisz("DodajCennik z nieznaną metodą dostawy", RequesyRest.DodajCennik(zly, "Bearer " + token, cs));
 
             Console.WriteLine("== JSON do grupowej zmiany oferty 7000000001 (tytul, unit, warrantyNull)");
             string szablon = RequesyRest.ZwrocJsonDoGrupowejZmianyIlosci(ber, "7000000001", new List<string> { "tytul", "unit", "warrantyNull" }, cs);
             Console.WriteLine(JObject.Parse(szablon).ToString(Formatting.None));
+
+            Console.WriteLine("== Szczegóły aukcji do bazy");
+            foreach (int id in new[] { 1, 2, 4, 5, 6 })
+            {
+                string wynikAukcji = RequesyRest.PobierzSzczegolyAukcji(ber, id, cs, 1);
+                Console.WriteLine("Aukcja " + id + ": " + (wynikAukcji == "" ? "bez błędu" : Regex.Replace(wynikAukcji, @"\s+", " ")));
+                Console.WriteLine("  REST, IMPORTOWANA: " + Zapytanie(cs, "select REST, IMPORTOWANA from AUK_ALL_AUKCJE where ID = " + id));
+                Console.WriteLine("  pola: " + Zapytanie(cs, "select FID_NUMER, TYP, WARTOSC, OPCJE from AUK_ALL_AUKCJE_POLA where ID_AUKCJI = " + id + " order by FID_NUMER"));
+                Console.WriteLine("  zdjęcia: " + Zapytanie(cs, "select URL, MINIATURA from AUK_ALL_AUKCJE_ZDJECIA where ID_AUKCJI = " + id));
+            }
+
+            Console.WriteLine("== Log żądań przy AUK_SYSTEMY.DEBUG = 1");
+            Zapytanie(cs, "update AUK_SYSTEMY set DEBUG = 1 where ID_SYSTEMU = 1");
+            Console.WriteLine("Aukcja 3: " + RequesyRest.PobierzSzczegolyAukcji(ber, 3, cs, 1));
+            Zapytanie(cs, "update AUK_SYSTEMY set DEBUG = 0 where ID_SYSTEMU = 1");
+            Console.WriteLine("AUK_ALL_LOG: " + Zapytanie(cs, "select REQUEST, REQUEST_DATA, substring(RESPONSE, 1, 40), ERROR_MSG from AUK_ALL_LOG"));
+        }
+
+        // wiersze zapytania w jednym napisie: kolumny przez |, wiersze przez ;
+        private static string Zapytanie(string cs, string sql)
+        {
+            var wiersze = new List<string>();
+            using (var con = new SqlConnection(cs))
+            {
+                con.Open();
+                using (SqlDataReader dr = new SqlCommand(sql, con).ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        wiersze.Add(string.Join("|", Enumerable.Range(0, dr.FieldCount).Select(i => Regex.Replace(Convert.ToString(dr.GetValue(i)), @"\s+", " "))
+                            .Select(w => w.Length > 40 ? w.Substring(0, 40) + "…" : w)));
+                    }
+                }
+            }
+            return string.Join("; ", wiersze);
         }
 
         private static void Wypisz(string nazwa, Dictionary<string, string> wynik)

@@ -1,6 +1,8 @@
 using PELSANIA.RALSAVEL.Aukcje.Oferty.Stubs;
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Xunit;
@@ -28,6 +30,21 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Testy
             api = new SerwerAllegro(Path.Combine(Katalog, "allegro.json"), WolnyPort());
             api.Start();
             Environment.SetEnvironmentVariable("ALLEGRO_API_URL", api.Url);
+        }
+
+        // nowa baza z schematu i danych startowych, za zaślepką SQL Server na wolnym porcie
+        public static SerwerTds NowaBaza()
+        {
+            string plik = Path.Combine(Path.GetTempPath(), "aukcje-" + Guid.NewGuid().ToString("N") + ".db");
+            var sql = new SerwerTds(new BazaSqlite(plik, Path.Combine(Katalog, "AukcjeOferty.sql"), Path.Combine(Katalog, "aukcje.sql")), 0);
+            sql.Start();
+            return sql;
+        }
+
+        // wiersze zapytania z wartościami jako napisy
+        public static List<string[]> Wiersze(SerwerTds sql, string zapytanie)
+        {
+            return sql.Baza.Wykonaj(zapytanie, null)[0].Wiersze.Select(w => w.Select(x => Convert.ToString(x)).ToArray()).ToList();
         }
 
         public static int WolnyPort()
