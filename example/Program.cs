@@ -77,6 +77,18 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Przyklad
             Console.WriteLine("Aukcja 3: " + RequesyRest.PobierzSzczegolyAukcji(ber, 3, cs, 1));
             Zapytanie(cs, "update AUK_SYSTEMY set DEBUG = 0 where ID_SYSTEMU = 1");
             Console.WriteLine("AUK_ALL_LOG: " + Zapytanie(cs, "select REQUEST, REQUEST_DATA, substring(RESPONSE, 1, 40), ERROR_MSG from AUK_ALL_LOG"));
+
+            Console.WriteLine("== Pobieranie ofert do AUK_ALL_OFERTY_POBRANE_TMP (ACTIVE z nagłówkiem z bazy)");
+            foreach (RequesyRest.TrybPobieraniaAukcji tryb in Enum.GetValues(typeof(RequesyRest.TrybPobieraniaAukcji)))
+            {
+                string sesja = RequesyRest.PobierzAukcje(tryb == RequesyRest.TrybPobieraniaAukcji.ACTIVE ? "" : ber, cs, 1, tryb);
+                Console.WriteLine(tryb + ": sesja " + sesja);
+                Console.WriteLine("  " + Zapytanie(cs, "select NUMER_AUKCJI, STATUS, TRYB, CENA_KT, CENA_MAX, ILOSC, SPRZEDANO, DATA_ZAKONCZENIA from AUK_ALL_OFERTY_POBRANE_TMP where GUID_SESJI = '" + sesja + "'"));
+            }
+            string jednaSesja = RequesyRest.PobierzAukcje(ber, cs, 1, "7000000002");
+            Console.WriteLine("Oferta 7000000002: sesja " + jednaSesja);
+            Console.WriteLine("  " + Zapytanie(cs, "select NUMER_AUKCJI, TYTUL, KATEGORIA, URL_ZJDECIA, LICYTUJACY, OBSERWACJI, WIZYT from AUK_ALL_OFERTY_POBRANE_TMP where GUID_SESJI = '" + jednaSesja + "'"));
+            Console.WriteLine("Konto 2 (token wygasł): " + RequesyRest.PobierzAukcje("", cs, 2, RequesyRest.TrybPobieraniaAukcji.ALL).Replace("\r\n", " "));
         }
 
         // wiersze zapytania w jednym napisie: kolumny przez |, wiersze przez ;

@@ -71,6 +71,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Stubs
                 Stream s = klient.GetStream();
                 byte typ;
                 byte[] dane;
+                string tabelaBulk = null;
                 try
                 {
                     while ((dane = CzytajKomunikat(s, out typ)) != null)
@@ -81,9 +82,9 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Stubs
                         {
                             case 0x12: PreLogin(w); break;
                             case 0x10: Login(w); break;
-                            case 0x01: Partia(new BinaryReader(new MemoryStream(dane), Encoding.Unicode), w); break;
+                            case 0x01: Partia(new BinaryReader(new MemoryStream(dane), Encoding.Unicode), w, ref tabelaBulk); break;
                             case 0x03: Rpc(new BinaryReader(new MemoryStream(dane), Encoding.Unicode), w); break;
-                            case 0x07: BulkLoad(new BinaryReader(new MemoryStream(dane), Encoding.Unicode), w); break;
+                            case 0x07: BulkLoad(new BinaryReader(new MemoryStream(dane), Encoding.Unicode), w, tabelaBulk); break;
                             default: Done(w, 0xFD, 0x20, 0); break;
                         }
                         WyslijKomunikat(s, odp.ToArray());
@@ -198,13 +199,13 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Stubs
             return null;
         }
 
-        private void Partia(BinaryReader r, BinaryWriter w)
+        private void Partia(BinaryReader r, BinaryWriter w, ref string tabelaBulk)
         {
             Naglowki(r);
             string sql = Encoding.Unicode.GetString(r.ReadBytes((int)(r.BaseStream.Length - r.BaseStream.Position)));
             try
             {
-                List<Wynik> wyniki = PartiaSpecjalna(sql) ?? Baza.Wykonaj(sql, null);
+                List<Wynik> wyniki = PartiaSpecjalna(sql, ref tabelaBulk) ?? Baza.Wykonaj(sql, null);
                 for (int i = 0; i < wyniki.Count; i++)
                 {
                     Wyniki(w, wyniki[i], 0xFD, i < wyniki.Count - 1);

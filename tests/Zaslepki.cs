@@ -44,7 +44,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Testy
         // wiersze zapytania z wartościami jako napisy
         public static List<string[]> Wiersze(SerwerTds sql, string zapytanie)
         {
-            return sql.Baza.Wykonaj(zapytanie, null)[0].Wiersze.Select(w => w.Select(x => Convert.ToString(x)).ToArray()).ToList();
+            return sql.Baza.Wykonaj(zapytanie, null)[0].Wiersze.Select(w => w.Select(x => x is DateTime ? ((DateTime)x).ToString("yyyy-MM-dd HH:mm:ss") : Convert.ToString(x)).ToArray()).ToList();
         }
 
         public static int WolnyPort()
