@@ -62,7 +62,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Przyklad
             string szablon = RequesyRest.ZwrocJsonDoGrupowejZmianyIlosci(ber, "7000000001", new List<string> { "tytul", "unit", "warrantyNull" }, cs);
             Console.WriteLine(JObject.Parse(szablon).ToString(Formatting.None));
 
-            Console.WriteLine("== Szczegóły aukcji do bazy");
+            Console.WriteLine("== Szczegóły aukcji do bazy (4: zaimportowana przez REST przy NiePobierajZmianAukcji = 1, 5: parametr spoza kategorii, 6: nieznana w Allegro)");
             foreach (int id in new[] { 1, 2, 4, 5, 6 })
             {
                 string wynikAukcji = RequesyRest.PobierzSzczegolyAukcji(ber, id, cs, 1);
@@ -74,7 +74,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Przyklad
 
             Console.WriteLine("== Log żądań przy AUK_SYSTEMY.DEBUG = 1");
             Zapytanie(cs, "update AUK_SYSTEMY set DEBUG = 1 where ID_SYSTEMU = 1");
-            Console.WriteLine("Aukcja 3: " + RequesyRest.PobierzSzczegolyAukcji(ber, 3, cs, 1));
+            Console.WriteLine("Aukcja 3: " + (RequesyRest.PobierzSzczegolyAukcji(ber, 3, cs, 1) == "" ? "bez błędu" : "błąd"));
             Zapytanie(cs, "update AUK_SYSTEMY set DEBUG = 0 where ID_SYSTEMU = 1");
             Console.WriteLine("AUK_ALL_LOG: " + Zapytanie(cs, "select REQUEST, REQUEST_DATA, substring(RESPONSE, 1, 40), ERROR_MSG from AUK_ALL_LOG"));
 

@@ -24,7 +24,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Stubs
         private readonly Dictionary<string, string[]> procedury = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, KeyValuePair<string[], string>> funkcje = new Dictionary<string, KeyValuePair<string[], string>>(StringComparer.OrdinalIgnoreCase);
 
-        public readonly object Blokada = new object();
+        private readonly object blokada = new object();
 
         public BazaSqlite(string plikBazy, params string[] skrypty)
         {
@@ -87,7 +87,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Stubs
         public List<Wynik> Wykonaj(string sql, Dictionary<string, object> parametry)
         {
             var wyniki = new List<Wynik>();
-            lock (Blokada)
+            lock (blokada)
             {
                 foreach (string instrukcja in Instrukcje(Przetlumacz(sql)))
                 {

@@ -192,16 +192,16 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Stubs
 
         #region Zapytania
 
-        private static string[] Naglowki(BinaryReader r)
+        // ALL_HEADERS przed treścią SQLBatch i RPC
+        private static void PominNaglowki(BinaryReader r)
         {
             int dlugosc = r.ReadInt32();
             r.ReadBytes(dlugosc - 4);
-            return null;
         }
 
         private void Partia(BinaryReader r, BinaryWriter w, ref string tabelaBulk)
         {
-            Naglowki(r);
+            PominNaglowki(r);
             string sql = Encoding.Unicode.GetString(r.ReadBytes((int)(r.BaseStream.Length - r.BaseStream.Position)));
             try
             {
@@ -221,7 +221,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Stubs
 
         private void Rpc(BinaryReader r, BinaryWriter w)
         {
-            Naglowki(r);
+            PominNaglowki(r);
             int dlugoscNazwy = r.ReadUInt16();
             string nazwa = dlugoscNazwy == 0xFFFF ? "#" + r.ReadUInt16() : new string(r.ReadChars(dlugoscNazwy));
             r.ReadUInt16();

@@ -76,16 +76,26 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Testy
             {
                 sql.Baza.Wykonaj("drop table AUK_ALL_OFERTY_POBRANE_TMP", null);
                 string wynik = null;
-                var watek = new Thread(() => wynik = RequesyRest.PobierzAukcje(Ber, sql.ConnectionString, 1, RequesyRest.TrybPobieraniaAukcji.ALL));
+                var watek = new Thread(() =>
+                {
+                    try
+                    {
+                        wynik = RequesyRest.PobierzAukcje(Ber, sql.ConnectionString, 1, RequesyRest.TrybPobieraniaAukcji.ALL);
+                    }
+                    catch (Exception ex)
+                    {
+                        wynik = ex.Message;
+                    }
+                });
                 watek.Start();
 
                 Form okno = null;
-                for (int i = 0; i < 300 && okno == null; i++)
+                for (int i = 0; i < 300 && okno == null && watek.IsAlive; i++)
                 {
                     Thread.Sleep(100);
                     okno = Application.OpenForms.Cast<Form>().FirstOrDefault();
                 }
-                Assert.NotNull(okno);
+                Assert.True(okno != null, "brak okna komunikatu (potrzebny ekran X): " + wynik);
                 Assert.Equal("Info Box", (string)okno.Invoke(new Func<string>(() => okno.Text)));
                 okno.Invoke(new Action(okno.Close));
                 Assert.True(watek.Join(30000));
