@@ -78,13 +78,14 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Stubs
                     {
                         var odp = new MemoryStream();
                         var w = new BinaryWriter(odp, Encoding.Unicode);
+                        var r = new BinaryReader(new MemoryStream(dane), Encoding.Unicode);
                         switch (typ)
                         {
                             case 0x12: PreLogin(w); break;
                             case 0x10: Login(w); break;
-                            case 0x01: Partia(new BinaryReader(new MemoryStream(dane), Encoding.Unicode), w, ref tabelaBulk); break;
-                            case 0x03: Rpc(new BinaryReader(new MemoryStream(dane), Encoding.Unicode), w); break;
-                            case 0x07: BulkLoad(new BinaryReader(new MemoryStream(dane), Encoding.Unicode), w, tabelaBulk); break;
+                            case 0x01: Partia(r, w, ref tabelaBulk); break;
+                            case 0x03: Rpc(r, w); break;
+                            case 0x07: BulkLoad(r, w, tabelaBulk); break;
                             default: Done(w, 0xFD, 0x20, 0); break;
                         }
                         WyslijKomunikat(s, odp.ToArray());
