@@ -211,7 +211,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             
             //dodanie do endpointa parametu
             var request = new RestRequest("/sale/shipping-rates", Method.POST);
-            string logReq = PrzygotujDaneDoZapisuLog(URL, "", Method.POST, "");
+            string logReq = PrzygotujDaneDoZapisuLog(URL, "/sale/shipping-rates", Method.POST, json);
 
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             request.AddHeader("Accept", "application/vnd.allegro.public.v1+json");
@@ -347,14 +347,14 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                     {
                         if (tok["max"] != null)
                         {
-                            if (long.Parse(tok["max"].ToString()) > Int32.MaxValue)
+                            if ((double)tok["max"] > Int32.MaxValue)
                             {
                                 tok["max"] = Int32.MaxValue;
                             }
                         }
                         if (tok["min"] != null)
                         {
-                            if (long.Parse(tok["min"].ToString()) < Int32.MinValue)
+                            if ((double)tok["min"] < Int32.MinValue)
                             {
                                 tok["min"] = Int32.MinValue;
                             }
@@ -1026,6 +1026,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                         {
                             zwrocoOK = false;
                             j = j + 1;
+                            continue;
                         }
 
                         if(jsonResult== "invalid_token")
@@ -1182,7 +1183,11 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                 {
                     foreach (string x in zakonczone)
                     {
-                        PobierzAukcje(ber, connectionString, idKonfiguracji, x, guid_zew);
+                        string wynik = PobierzAukcje(ber, connectionString, idKonfiguracji, x, guid_zew);
+                        if (wynik != guid_zew)
+                        {
+                            error = wynik;
+                        }
                     }
                 }
             }
@@ -1323,7 +1328,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                     if (ofr.publication.startedAt.HasValue)
                     {
-                        dtrow["DATA_UTWORZENIA"] = ofr.publication.startedAt;
+                        dtrow["DATA_UTWORZENIA"] = DateTime.SpecifyKind(ofr.publication.startedAt.Value, DateTimeKind.Utc).ToLocalTime();
                     }
                     else
                     {
@@ -1332,7 +1337,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                     if (ofr.publication.endedAt.HasValue)
                     {
-                        dtrow["DATA_ZAKONCZENIA"] = ofr.publication.endedAt;
+                        dtrow["DATA_ZAKONCZENIA"] = DateTime.SpecifyKind(ofr.publication.endedAt.Value, DateTimeKind.Utc).ToLocalTime();
                     }
                     else
                     {
@@ -1498,7 +1503,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                     if (ofr.publication.startedAt.HasValue)
                     {
-                        dtrow["DATA_UTWORZENIA"] = ofr.publication.startedAt;
+                        dtrow["DATA_UTWORZENIA"] = DateTime.SpecifyKind(ofr.publication.startedAt.Value, DateTimeKind.Utc).ToLocalTime();
                     }
                     else
                     {
@@ -1507,7 +1512,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                     if (ofr.publication.endedAt.HasValue)
                     {
-                        dtrow["DATA_ZAKONCZENIA"] = ofr.publication.endedAt;
+                        dtrow["DATA_ZAKONCZENIA"] = DateTime.SpecifyKind(ofr.publication.endedAt.Value, DateTimeKind.Utc).ToLocalTime();
                     }
                     else
                     {

@@ -35,6 +35,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Testy
 
             Assert.Equal("", blad);
             Assert.Equal(int.MaxValue, smartfony.Single(c => c.id == "202869").restrictions.max);
+            Assert.Equal(1, smartfony.Single(c => c.id == "4388").restrictions.min);
             Assert.Equal(int.MinValue, akcesoria.Single(c => c.id == "3952").restrictions.min);
             Assert.Equal(100000, akcesoria.Single(c => c.id == "3952").restrictions.max);
             Assert.Equal(new[] { "czarny", "biały", "czerwony" }, akcesoria[0].dictionary.Select(d => d.value));

@@ -47,6 +47,15 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Testy
             return sql.Baza.Wykonaj(zapytanie, null)[0].Wiersze.Select(w => w.Select(x => x is DateTime ? ((DateTime)x).ToString("yyyy-MM-dd HH:mm:ss") : Convert.ToString(x)).ToArray()).ToList();
         }
 
+        // strefa czasowa procesu (zmienna TZ), null przywraca strefę maszyny
+        public static void UstawStrefe(string strefa)
+        {
+            Environment.SetEnvironmentVariable("TZ", strefa ?? strefaMaszyny);
+            TimeZoneInfo.ClearCachedData();
+        }
+
+        private static readonly string strefaMaszyny = Environment.GetEnvironmentVariable("TZ");
+
         public static int WolnyPort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);

@@ -22,7 +22,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
 
                 using (SqlCommand myCommand = new SqlCommand(sqlQuery, con))
@@ -55,7 +55,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             try
             {
                 string output = "";
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 using (SqlCommand myCommand = new SqlCommand("dbo.AUK_ALL_ZapiszPoleAukcjiDynamiczneRest", con))
                 {
@@ -83,7 +83,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 using (SqlCommand myCommand = new SqlCommand("dbo.AUK_ALL_UsunPoleAukcjiRest", con))
                 {
@@ -109,7 +109,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 string result;
 
@@ -135,7 +135,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 string result;
 
@@ -161,7 +161,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 int result;
 
@@ -191,7 +191,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 string result;
 
@@ -224,7 +224,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 int result;
 
@@ -251,7 +251,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 int result;
 
@@ -284,11 +284,10 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                     case "int":
                         break;
                     case "string":
-                        wartosc = "'" + wartosc + "'";
                         break;
                 }
 
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 string sqlQuery = "update AUK_ALL_AUKCJE set [" + nazwaPola.Replace("]", "]]") + "] = @val where ID = @aukId";
                 using (SqlCommand myCommand = new SqlCommand(sqlQuery, con))
@@ -317,7 +316,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 using (SqlCommand myCommand = new SqlCommand("dbo.AUK_ALL_ZapiszZdjecieRestFID", con))
                 {
@@ -345,7 +344,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 using (SqlCommand myCommand = new SqlCommand("dbo.AUK_ALL_SkopiujPolaRestDoTMP", con))
                 {
@@ -369,7 +368,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 using (SqlCommand myCommand = new SqlCommand("dbo.AUK_ALL_PrzywrocPolaRestTMP", con))
                 {
@@ -398,7 +397,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
 
                 using (SqlCommand myCommand = new SqlCommand(sqlQuery, con))
@@ -431,7 +430,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
 
                 using (SqlCommand myCommand = new SqlCommand(sqlQuery, con))
@@ -464,7 +463,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
             try
             {
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
 
                 using (SqlCommand myCommand = new SqlCommand(sqlQuery, con))
@@ -492,7 +491,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             try
             {
-                SqlConnection conn = new SqlConnection(connectionString);
+                using SqlConnection conn = new SqlConnection(connectionString);
                 conn.Open();
                 string beartoken = "";
                 string myselect = "select dbo.AUK_Func_PodajRESTApiHeaderAuthBearer(@IdKonta)";
@@ -535,7 +534,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             try
             {
 
-                SqlConnection conn = new SqlConnection(connectionString);
+                using SqlConnection conn = new SqlConnection(connectionString);
                 conn.Open();
                 using (SqlCommand myCommand = new SqlCommand("select dbo.AUK_Func_CheckAuthBearer(@idkonta)", conn))
                 {
@@ -593,7 +592,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             try
             {
                 int isDebug = 0;
-                SqlConnection con = new SqlConnection(connectionString);
+                using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 using (SqlCommand myCommand = new SqlCommand("select isnull(debug,0) debug from auk_systemy with (nolock) where id_systemu = 1", con))
                 {

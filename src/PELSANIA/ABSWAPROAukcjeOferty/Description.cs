@@ -16,7 +16,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
 		public bool CzyOpisPusty()
 		{
-			if (sections.Count == 0)
+			if (sections == null || sections.Count == 0)
 			{
 				return true;
 			}
@@ -27,7 +27,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
 		public void UsunZjdecia()
 		{
-			if (sections.Count > 0)
+			if (sections != null && sections.Count > 0)
 			{
 				var listaSekcjiDoUsuniecia = new List<Section>();
 
@@ -65,7 +65,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 				doUsunieciaGUID.Add("PHOTO_FID_" + item.ToString());
 			}
 
-			if (sections.Count > 0)
+			if (sections != null && sections.Count > 0)
 			{
 				var listaSekcjiDoUsuniecia = new List<Section>();
 
