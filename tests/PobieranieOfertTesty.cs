@@ -7,14 +7,21 @@ using Xunit;
 
 namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Testy
 {
-    public class PobieranieOfertTesty
+    public class PobieranieOfertTesty : IDisposable
     {
         private const string Ber = Zaslepki.Ber;
         private const string Wygasla = "Sesja aplikacji wygasła lub aplikacja nie została zautoryzowana!\r\nUruchom autoryzację aplikacji i wprowadź ponownie dane do logowania Allegro.";
 
+        // daty pobranych ofert w czasie lokalnym: Warszawa (UTC+1), także zakończonej pobranej osobno w trybie ACTIVE
         public PobieranieOfertTesty()
         {
             Zaslepki.Api();
+            Zaslepki.UstawStrefe("Europe/Warsaw");
+        }
+
+        public void Dispose()
+        {
+            Zaslepki.UstawStrefe(null);
         }
 
         private static string Oferty(SerwerTds sql, string sesja)
@@ -28,45 +35,28 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty.Testy
         [InlineData(RequesyRest.TrybPobieraniaAukcji.ACTIVE, "", "7000000001,7000000002,7000000003")]
         public void OfertyTrybuTrafiajaDoSesji(RequesyRest.TrybPobieraniaAukcji tryb, string ber, string oczekiwane)
         {
-            // daty w czasie lokalnym (Warszawa, UTC+1), także dla zakończonej pobranej osobno w trybie ACTIVE
-            Zaslepki.UstawStrefe("Europe/Warsaw");
-            try
+            using (SerwerTds sql = Zaslepki.NowaBaza())
             {
-                using (SerwerTds sql = Zaslepki.NowaBaza())
-                {
-                    string sesja = RequesyRest.PobierzAukcje(ber, sql.ConnectionString, 1, tryb);
+                string sesja = RequesyRest.PobierzAukcje(ber, sql.ConnectionString, 1, tryb);
 
-                    Guid.Parse(sesja);
-                    Assert.Equal(oczekiwane, Oferty(sql, sesja));
-                    Assert.Equal(new[] { "2026-12-08 15:31:00", "0f2fca9b-445c-445b-ae7d-ce017eeec41c" },
-                        Zaslepki.Wiersze(sql, "select DATA_ZAKONCZENIA, REKLAMACJE from AUK_ALL_OFERTY_POBRANE_TMP where NUMER_AUKCJI = '7000000003'").Single());
-                }
-            }
-            finally
-            {
-                Zaslepki.UstawStrefe(null);
+                Guid.Parse(sesja);
+                Assert.Equal(oczekiwane, Oferty(sql, sesja));
+                Assert.Equal(new[] { "2026-12-08 15:31:00", "0f2fca9b-445c-445b-ae7d-ce017eeec41c" },
+                    Zaslepki.Wiersze(sql, "select DATA_ZAKONCZENIA, REKLAMACJE from AUK_ALL_OFERTY_POBRANE_TMP where NUMER_AUKCJI = '7000000003'").Single());
             }
         }
 
         [Fact]
         public void JednaOfertaZeWszystkimiKolumnami()
         {
-            Zaslepki.UstawStrefe("Europe/Warsaw");
-            try
+            using (SerwerTds sql = Zaslepki.NowaBaza())
             {
-                using (SerwerTds sql = Zaslepki.NowaBaza())
-                {
-                    string sesja = RequesyRest.PobierzAukcje(Ber, sql.ConnectionString, 1, "7000000002");
+                string sesja = RequesyRest.PobierzAukcje(Ber, sql.ConnectionString, 1, "7000000002");
 
-                    Assert.Equal(new[] { "0", sesja, "7000000002", "Powerbank 10000 mAh czerwony - licytacja od 1 zł", "4029", "https://a.allegroimg.com/original/7000000002-1.jpg",
-                            "AUCTION", "120.00", "37.50", "60.00", "1.00", "5", "1", "0", "31", "802", "ACTIVE", "2026-12-05 19:00:02", "",
-                            "0f2fca9b-445c-445b-ae7d-ce017eeec41c", "c583265b-9cf9-41c1-8528-4d2c3d2f43a9", "", "", "", "1" },
-                        Zaslepki.Wiersze(sql, "select * from AUK_ALL_OFERTY_POBRANE_TMP").Single().Where((w, i) => i != 24));
-                }
-            }
-            finally
-            {
-                Zaslepki.UstawStrefe(null);
+                Assert.Equal(new[] { "0", sesja, "7000000002", "Powerbank 10000 mAh czerwony - licytacja od 1 zł", "4029", "https://a.allegroimg.com/original/7000000002-1.jpg",
+                        "AUCTION", "120.00", "37.50", "60.00", "1.00", "5", "1", "0", "31", "802", "ACTIVE", "2026-12-05 19:00:02", "",
+                        "0f2fca9b-445c-445b-ae7d-ce017eeec41c", "c583265b-9cf9-41c1-8528-4d2c3d2f43a9", "", "", "", "1" },
+                    Zaslepki.Wiersze(sql, "select * from AUK_ALL_OFERTY_POBRANE_TMP").Single().Where((w, i) => i != 24));
             }
         }
 
