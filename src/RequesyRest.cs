@@ -1,4 +1,3 @@
-using PELSANIA.RALSAVEL.Aukcje.Oferty;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
@@ -31,12 +30,12 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         private const string ErrorTokenInfo = "Sesja aplikacji wygasła lub aplikacja nie została zautoryzowana!\r\nUruchom autoryzację aplikacji i wprowadź ponownie dane do logowania Allegro.";
         
 
-        private static string PrzygotujDaneDoZapisuLog(string url, string dic, Method method, string body)
+        private static string PrzygotujDaneDoZapisuLog(string url, string sciezka, Method method, string body)
         {
             string requestLog = "";
             try
             {
-                requestLog = $"Metoda: {method} {url}{dic}\r\nbody: {body}";
+                requestLog = $"Metoda: {method} {url}{sciezka}\r\nbody: {body}";
                 return requestLog;
             }
             catch
@@ -61,36 +60,20 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
         public static void TestBox(string s)
         {
-            string msg = s;
-
-            string caption = "Info Box";
-
-            // Displays the MessageBox.
-
-            MessageBox.Show(msg, caption);
+            MessageBox.Show(s, "Info Box");
         }
 
         #region Procedury publiczne
         
         public static bool CzyBlad(Dictionary<string, string> dic)
         {
-            bool blad = false;
-
-            if (dic.ContainsKey("error"))
-            {
-                blad = true;
-            }
-
-
-            return blad;
+            return dic.ContainsKey("error");
         }
 
 
         public static string KomunikatBledu(Dictionary<string, string> dic)
         {
-            string blad = dic["error_description"];
-            return blad;
-
+            return dic["error_description"];
         }
 
         public static Dictionary<string, string> ParsBlad(Dictionary<string, string> dic, JObject json2, CennikDostawy sr, string connectionString)
@@ -164,8 +147,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
         {
             ber = ber.Remove(0, 15);
 
-            string URL;
-            URL = ProcedurySQL.PobierzUrlTryb(connectionString);
+            string URL = ProcedurySQL.PobierzUrlTryb(connectionString);
 
             RestClient endpoint = new RestClient(URL); //added the RestSharp.
 
@@ -204,8 +186,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             Dictionary<string, string> dic = new Dictionary<string, string>();
             string json = JsonConvert.SerializeObject(sr, Formatting.Indented);
 
-            string URL;
-            URL = ProcedurySQL.PobierzUrlTryb(connectionString);
+            string URL = ProcedurySQL.PobierzUrlTryb(connectionString);
             
             RestClient endpoint = new RestClient(URL); //added the RestSharp.
             
@@ -223,26 +204,26 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
             IRestResponse response;
             JObject json2 = new JObject();
-            DateTime re =DateTime.Now;
+            DateTime requestDate =DateTime.Now;
             try
             {
                 response = endpoint.Execute(request);
-                DateTime rr =DateTime.Now;
+                DateTime responseDate =DateTime.Now;
 
                 var content = response.Content; // raw content as string
                 json2 = JObject.Parse(content);
 
                 if (trybDebug)
                 {
-                    ZapiszDoDebugLog(connectionString, logReq, re, response.Content, rr, "");
+                    ZapiszDoDebugLog(connectionString, logReq, requestDate, response.Content, responseDate, "");
                 }
             }
             catch(Exception ex)
             {
-                DateTime rr = DateTime.Now;
+                DateTime responseDate = DateTime.Now;
                 if (trybDebug)
                 {
-                    ZapiszDoDebugLog(connectionString, logReq, re, "", rr, ex.ToString());
+                    ZapiszDoDebugLog(connectionString, logReq, requestDate, "", responseDate, ex.ToString());
                 }
                 ParsBlad(dic, json2, sr, connectionString);
             }
@@ -269,8 +250,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             Dictionary<string, string> dic = new Dictionary<string, string>();
             string json = JsonConvert.SerializeObject(sr, Formatting.Indented);
 
-            string URL;
-            URL = ProcedurySQL.PobierzUrlTryb(connectionString);
+            string URL = ProcedurySQL.PobierzUrlTryb(connectionString);
 
             RestClient endpoint = new RestClient(URL); //added the RestSharp.
 
@@ -316,8 +296,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             ber = ber.Remove(0, 15);
             List<CatParameter> cpList = new List<CatParameter>();
 
-            string URL;
-            URL = ProcedurySQL.PobierzUrlTryb(connectionString);
+            string URL = ProcedurySQL.PobierzUrlTryb(connectionString);
 
             RestClient endpoint = new RestClient(URL); //added the RestSharp.
 
@@ -337,9 +316,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             try
             {
                 
-                var ccp = JObject.Parse(json.ToString());
-
-                JArray li = (JArray)ccp["parameters"];
+                JArray li = (JArray)json["parameters"];
 
                 foreach (JToken jt in li)
                 {
@@ -403,8 +380,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
             ber = ber.Remove(0, 15);
 
-            string URL;
-            URL = ProcedurySQL.PobierzUrlTryb(connectionString);
+            string URL = ProcedurySQL.PobierzUrlTryb(connectionString);
 
             RestClient endpoint = new RestClient(URL); //added the RestSharp.
 
@@ -516,8 +492,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                     }
                 }
             }
-            string URL;
-            URL = ProcedurySQL.PobierzUrlTryb(connectionString);
+            string URL = ProcedurySQL.PobierzUrlTryb(connectionString);
 
             string numer = ProcedurySQL.PobierzNrAukcji(connectionString, aukID);
             var error = "";
@@ -534,7 +509,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             request.AddHeader("Authorization", ber);
 
             string logReq = PrzygotujDaneDoZapisuLog(URL, "/sale/offers/" + numer, Method.GET,"");
-            DateTime re = DateTime.Now;
+            DateTime requestDate = DateTime.Now;
 
             Aukcja auk = new Aukcja();
             List<CatParameter> cpList;
@@ -543,7 +518,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             {
 
                 IRestResponse response = endpoint.Execute(request);
-                DateTime rr = DateTime.Now;
+                DateTime responseDate = DateTime.Now;
                 var content = response.Content; // raw content as string
 
                 json2 = JObject.Parse(content);
@@ -552,18 +527,18 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                 if (trybDebug)
                 {
-                    ZapiszDoDebugLog(connectionString, logReq, re, json2.ToString(), rr, "");
+                    ZapiszDoDebugLog(connectionString, logReq, requestDate, json2.ToString(), responseDate, "");
                 }
 
                 auk.InicjujNulle();
             }
             catch (Exception ex)
             {
-                DateTime rr = DateTime.Now;
+                DateTime responseDate = DateTime.Now;
 
                 if (trybDebug)
                 {
-                    ZapiszDoDebugLog(connectionString, logReq, re, "", rr, ex.ToString());
+                    ZapiszDoDebugLog(connectionString, logReq, requestDate, "", responseDate, ex.ToString());
                 }
                 error = "Błąd komunikacji z allegro: "+ex.ToString();
                 return error;
@@ -578,12 +553,12 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                 ber = "111111111111112" + ber;
 
-                string error22 = "";
+                string errorParametrow = "";
 
-                cpList = PobierzParametryKategorii(ber, catId, connectionString, out error22);
+                cpList = PobierzParametryKategorii(ber, catId, connectionString, out errorParametrow);
                 if (cpList.Count == 0)
                 {
-                    error = error22;
+                    error = errorParametrow;
                     return error;
                 }
             }
@@ -622,31 +597,29 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             if (auk.images.Count > 0)
             {
                 int i = 0;
-                int zero = 0;
+                int miniatura = 0;
                 foreach (Image im in auk.images)
                 {
                     if (i == 0)
                     {
-                        zero = 1;
-                        string error3;
-                        error3 = ProcedurySQL.PobierzZdjeciaAukcji(connectionString, aukID, idKonfiguracji, im.url, zero);
-                        if(error3!="")
+                        miniatura = 1;
+                        string errorZdjecia = ProcedurySQL.PobierzZdjeciaAukcji(connectionString, aukID, idKonfiguracji, im.url, miniatura);
+                        if(errorZdjecia!="")
                         {
                             ProcedurySQL.PrzywrocPolaRestTMP(connectionString, aukID);
-                            error = "Błąd zapisu zdjęć do bazy: " + error3;
+                            error = "Błąd zapisu zdjęć do bazy: " + errorZdjecia;
                             return error;
                         }
                         i++;
                     }
                     else
                     {
-                        zero = 0;
-                        string error3;
-                        error3 = ProcedurySQL.PobierzZdjeciaAukcji(connectionString, aukID, idKonfiguracji, im.url, zero);
-                        if (error3 != "")
+                        miniatura = 0;
+                        string errorZdjecia = ProcedurySQL.PobierzZdjeciaAukcji(connectionString, aukID, idKonfiguracji, im.url, miniatura);
+                        if (errorZdjecia != "")
                         {
                             ProcedurySQL.PrzywrocPolaRestTMP(connectionString, aukID);
-                            error = "Błąd zapisu zdjęć do bazy: " + error3;
+                            error = "Błąd zapisu zdjęć do bazy: " + errorZdjecia;
                             return error;
                         }
                     }
@@ -782,7 +755,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             //ustaw fatrę
             if(auk.payments.invoice != null)
             {
-                if (auk.payments.invoice != null) ProcedurySQL.AUK_ALL_ZapiszPoleAukcjiDynamiczneRest(connectionString, ID, 40, 1, auk.payments.invoice, 0);
+                ProcedurySQL.AUK_ALL_ZapiszPoleAukcjiDynamiczneRest(connectionString, ID, 40, 1, auk.payments.invoice, 0);
             }
 
             if(auk.delivery.shippingRates.id != null) {
@@ -908,8 +881,8 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             trybDebug = ProcedurySQL.SprawdzTrybDebug(connectionString);
 
             string json = "";
-            DateTime re;
-            DateTime rr;
+            DateTime requestDate;
+            DateTime responseDate;
             string logReq = PrzygotujDaneDoZapisuLog(url, "/sale/offers" + parametry, Method.GET,"");
 
             RestClient endpoint = new RestClient(url); //added the RestSharp.
@@ -920,8 +893,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             request.AddHeader("Content-Type", "application/vnd.allegro.public.v1+json");
             request.AddHeader("Authorization", ber);
 
-            Oferta off = new Oferta();
-            re = DateTime.Now;
+            requestDate = DateTime.Now;
             try
             {
 
@@ -929,9 +901,9 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                 IRestResponse response = endpoint.Execute(request);
 
-                rr = DateTime.Now;
+                responseDate = DateTime.Now;
                 if (trybDebug) {
-                    ZapiszDoDebugLog(connectionString, logReq, re, response.Content, rr, ""); }
+                    ZapiszDoDebugLog(connectionString, logReq, requestDate, response.Content, responseDate, ""); }
 
 
                 if (response.Content != null)
@@ -946,10 +918,10 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             }
             catch (Exception ex)
             {
-                rr = DateTime.Now;
+                responseDate = DateTime.Now;
                 if (trybDebug)
                 {
-                    ZapiszDoDebugLog(connectionString, logReq, re, "", rr, ex.ToString());
+                    ZapiszDoDebugLog(connectionString, logReq, requestDate, "", responseDate, ex.ToString());
                 }
                 json = "Błąd parsowania komunikatu zwortnego rest API.";
                 return json;
@@ -1002,8 +974,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             
             DataTable tab = CreateOfferTable();
 
-            string URL;
-            URL = ProcedurySQL.PobierzUrlTryb(connectionString);
+            string URL = ProcedurySQL.PobierzUrlTryb(connectionString);
 
             string error = guid_zew;
             ber = ber.Remove(0, 15);
@@ -1031,10 +1002,10 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                         if(jsonResult== "invalid_token")
                         {
-                            return "Sesja aplikacji wygasła lub aplikacja nie została zautoryzowana!\r\nUruchom autoryzację aplikacji i wprowadź ponownie dane do logowania Allegro.";
+                            return ErrorTokenInfo;
                         }
 
-                        off = JsonConvert.DeserializeObject<Oferta>(jsonResult.ToString());
+                        off = JsonConvert.DeserializeObject<Oferta>(jsonResult);
                         zwrocoOK = true;
                         break;
                     }
@@ -1127,9 +1098,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                         if (ofr.publication.startedAt.HasValue)
                         {
-                            DateTime startDat = DateTime.SpecifyKind(ofr.publication.startedAt.Value, DateTimeKind.Utc);
-                            DateTime startLoc = startDat.ToLocalTime();
-                            dtrow["DATA_UTWORZENIA"] = startLoc;
+                            dtrow["DATA_UTWORZENIA"] = DateTime.SpecifyKind(ofr.publication.startedAt.Value, DateTimeKind.Utc).ToLocalTime();
                         }
                         else
                         {
@@ -1138,9 +1107,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                         if (ofr.publication.endedAt.HasValue)
                         {
-                            DateTime endDat = DateTime.SpecifyKind(ofr.publication.endedAt.Value, DateTimeKind.Utc);
-                            DateTime endLoc = endDat.ToLocalTime();
-                            dtrow["DATA_ZAKONCZENIA"] = endLoc;
+                            dtrow["DATA_ZAKONCZENIA"] = DateTime.SpecifyKind(ofr.publication.endedAt.Value, DateTimeKind.Utc).ToLocalTime();
                         }
                         else
                         {
@@ -1219,8 +1186,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             string guid_zew = Guid.NewGuid().ToString();
             DataTable tab = CreateOfferTable();
 
-            string URL;
-            URL = ProcedurySQL.PobierzUrlTryb(connectionString);
+            string URL = ProcedurySQL.PobierzUrlTryb(connectionString);
 
             string error = guid_zew;
             ber = ber.Remove(0, 15);
@@ -1243,7 +1209,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                     }
                     else
                     {
-                        off = JsonConvert.DeserializeObject<Oferta>(jsonResult.ToString());
+                        off = JsonConvert.DeserializeObject<Oferta>(jsonResult);
                         zwrocoOK = true;
                         break;
                     }
@@ -1394,13 +1360,11 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             //utworzenie zapytania
             string parametry = "?offer.id=" + nrAukcji;
 
-            string guid_zew2 = guid_zew;
             DataTable tab = CreateOfferTable();
 
-            string URL;
-            URL = ProcedurySQL.PobierzUrlTryb(connectionString);
+            string URL = ProcedurySQL.PobierzUrlTryb(connectionString);
 
-            string error = guid_zew2;
+            string error = guid_zew;
 
             Oferta off = new Oferta();
 
@@ -1418,7 +1382,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                     }
                     else
                     {
-                        off = JsonConvert.DeserializeObject<Oferta>(jsonResult.ToString());
+                        off = JsonConvert.DeserializeObject<Oferta>(jsonResult);
                         zwrocoOK = true;
                         break;
                     }
@@ -1443,7 +1407,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
                     DataRow dtrow = tab.NewRow();
                     dtrow["ID"] = 0;
-                    dtrow["GUID_SESJI"] = guid_zew2;
+                    dtrow["GUID_SESJI"] = guid_zew;
                     dtrow["NUMER_AUKCJI"] = ofr.id;
                     dtrow["TYTUL"] = ofr.name;
                     dtrow["KATEGORIA"] = ofr.category.id;
