@@ -114,10 +114,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
 		public string ZwrocKonrolkeDlaParametru()
 		{
-			var control = "";
-			control = this.id + " " + this.type + " " + this.name;
-
-			return control;
+			return this.id + " " + this.type + " " + this.name;
 		}
 	}
 }

@@ -11,8 +11,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 		{
 			try
 			{
-				ErrorResult opis = new ErrorResult();
-				opis = JsonConvert.DeserializeObject<ErrorResult>(result.ToString());
+				ErrorResult opis = JsonConvert.DeserializeObject<ErrorResult>(result);
 
 				error = opis.error;
 				error_description = opis.error_description;

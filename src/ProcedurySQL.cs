@@ -66,7 +66,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                     myCommand.Parameters.Add("@sellFormResType", SqlDbType.Int).Value = sellFormResType;
                     myCommand.Parameters.Add("@sellFormVal", SqlDbType.VarChar).Value = sellFormVal;
                     myCommand.Parameters.Add("@sellFormOptions", SqlDbType.Int).Value = fidOpt;
-                    object result = myCommand.ExecuteScalar();
+                    myCommand.ExecuteScalar();
                 }
                 con.Close();
                 con.Dispose();
@@ -92,7 +92,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                     myCommand.Parameters.Add("@ID_Aukcji", SqlDbType.Int).Value = ID_Aukcji;
                     myCommand.Parameters.Add("@sellFormId", SqlDbType.Int).Value = sellFormId;
                     myCommand.Parameters.Add("@restTyp", SqlDbType.Int).Value = restType;
-                    object result = myCommand.ExecuteScalar();
+                    myCommand.ExecuteScalar();
                 }
                 con.Close();
                 con.Dispose();
@@ -279,14 +279,6 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
             try
             {
 
-                switch (typ)
-                {
-                    case "int":
-                        break;
-                    case "string":
-                        break;
-                }
-
                 using SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 string sqlQuery = "update AUK_ALL_AUKCJE set [" + nazwaPola.Replace("]", "]]") + "] = @val where ID = @aukId";
@@ -327,7 +319,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                     myCommand.Parameters.Add("@url", SqlDbType.VarChar).Value = url;
                     myCommand.Parameters.Add("@miniatura", SqlDbType.Int).Value = miniatura;
                     myCommand.Parameters.Add("@errorMessage", SqlDbType.VarChar).Value = "";
-                    object result = myCommand.ExecuteScalar();
+                    myCommand.ExecuteScalar();
                 }
                 con.Close();
                 con.Dispose();
@@ -351,7 +343,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                     myCommand.CommandType = CommandType.StoredProcedure;
                     myCommand.CommandTimeout = commandTimeoutShort;
                     myCommand.Parameters.Add("@ID_Aukcji", SqlDbType.Int).Value = ID_Aukcji;
-                    object result = myCommand.ExecuteScalar();
+                    myCommand.ExecuteScalar();
                 }
                 con.Close();
                 con.Dispose();
@@ -375,7 +367,7 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
                     myCommand.CommandType = CommandType.StoredProcedure;
                     myCommand.CommandTimeout = commandTimeoutShort;
                     myCommand.Parameters.Add("@ID_Aukcji", SqlDbType.Int).Value = ID_Aukcji;
-                    object result = myCommand.ExecuteScalar();
+                    myCommand.ExecuteScalar();
                 }
                 con.Close();
                 con.Dispose();
@@ -555,13 +547,13 @@ namespace PELSANIA.RALSAVEL.Aukcje.Oferty
 
         public static void ZapiszDebugLog(string connectionString, string requestInfo, DateTime requestDate, string responseInfo, DateTime responseDate, string error)
         {
-            string myselect = @"insert into AUK_ALL_LOG(REQUEST, REQUEST_DATA, RESPONSE, RESPONSE_DATA, ERROR_MSG) 
+            string sqlQuery = @"insert into AUK_ALL_LOG(REQUEST, REQUEST_DATA, RESPONSE, RESPONSE_DATA, ERROR_MSG) 
 				            values (@requestInfo, @requestDate, @responseInfo, @responseDate,@error)";
             try
             {
                 using (SqlConnection con = new SqlConnection())
                 {
-                    using (SqlCommand myCommand = new SqlCommand(myselect, con))
+                    using (SqlCommand myCommand = new SqlCommand(sqlQuery, con))
                     {
                         myCommand.CommandType = CommandType.Text;
                         myCommand.CommandTimeout = commandTimeoutShort;
